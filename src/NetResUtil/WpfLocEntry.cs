@@ -1,0 +1,42 @@
+using System;
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
+
+namespace NetResUtil
+{
+    [Serializable]
+    public class WpfLocEntry
+    {
+        public string Uid;
+        public string ClassName;
+        public string PropertyName;
+        public string Content;
+        public string Comments;
+        public int Category;
+        public bool Readable;
+        public bool Modifiable;
+
+        public static void Save(string fileName, WpfLocEntry[] entries)
+        {
+			BinaryFormatter formatter = new BinaryFormatter();
+			// An existing file is overwritten.
+			Stream s = File.Open(fileName, FileMode.Create);
+			formatter.Serialize(s, entries);
+			s.Close();
+		}
+
+		public static WpfLocEntry[] Load(string fileName)
+        {
+			BinaryFormatter formatter = new BinaryFormatter();
+			// Only these types may be read. A new field of another type must be added to this
+			// list.
+			formatter.Binder = new RestrictedTypeBinder(typeof(WpfLocEntry), typeof(WpfLocEntry[]), typeof(string));
+			Stream s = File.Open(fileName, FileMode.Open);
+            // Unlike the cache table, errors propagate here. A root of another allowed type gives
+            // null.
+            WpfLocEntry[] entries = formatter.Deserialize(s) as WpfLocEntry[];
+			s.Close();
+            return entries;
+        }
+    }
+}
