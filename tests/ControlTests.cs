@@ -139,6 +139,7 @@ namespace Tests
 		{
 			UnknownCtrl ctrl = new UnknownCtrl();
 			ctrl.Size = new Size(200, 40);
+			new Form().Controls.Add(ctrl);
 			ctrl.Text = "TSomeControl";
 			Assert.Equal(new Size(200, 40), ctrl.Size);
 			Bitmap bmp = new Bitmap(200, 40);
