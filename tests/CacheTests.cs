@@ -4,6 +4,9 @@ using System.Reflection;
 using NetResUtil;
 using Xunit;
 
+// the resolver keeps static state and its handler sees every load.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Tests
 {
 	public class AssemblyCacheTableTests

@@ -5,9 +5,6 @@ using System.Windows.Forms;
 using FenleNia;
 using Xunit;
 
-// the resolver keeps static state and its handler sees every load.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Tests
 {
 	public class BevelTests
