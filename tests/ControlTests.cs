@@ -28,7 +28,7 @@ namespace Tests
 		[Theory]
 		[InlineData(BevelStyle.bsLowered)]
 		[InlineData(BevelStyle.bsRaised)]
-		public void BoxHasLightTopLeftAndDarkBottomRight(BevelStyle style)
+		public void BoxEdgesFollowTheStyle(BevelStyle style)
 		{
 			Bitmap bmp = Paint(BevelShape.bsBox, style);
 			int topLeft = style == BevelStyle.bsLowered ? dark_ : white_;
