@@ -40,12 +40,13 @@ namespace Tests
 			Assert.Equal(back_, bmp.GetPixel(10, 5).ToArgb());
 		}
 
-		// first is the light row or column, first + 1 the dark one.
+		// first is the light row or column, first + 1 the dark one; a spacer draws none at run time.
 		[Theory]
 		[InlineData(BevelShape.bsTopLine, true, 0)]
 		[InlineData(BevelShape.bsBottomLine, true, 8)]
 		[InlineData(BevelShape.bsLeftLine, false, 0)]
 		[InlineData(BevelShape.bsRightLine, false, 18)]
+		[InlineData(BevelShape.bsSpacer, true, -2)]
 		public void LineDrawsOnlyItsTwoRowsOrColumns(BevelShape shape, bool horizontal, int first)
 		{
 			Bitmap bmp = Paint(shape, BevelStyle.bsRaised);
@@ -56,19 +57,6 @@ namespace Tests
 					int at = horizontal ? y : x;
 					int expected = at == first ? white_ : at == first + 1 ? dark_ : back_;
 					Assert.Equal(expected, bmp.GetPixel(x, y).ToArgb());
-				}
-			}
-		}
-
-		[Fact]
-		public void SpacerDrawsNothingAtRunTime()
-		{
-			Bitmap bmp = Paint(BevelShape.bsSpacer, BevelStyle.bsLowered);
-			for (int x = 0; x < 20; x++)
-			{
-				for (int y = 0; y < 10; y++)
-				{
-					Assert.Equal(back_, bmp.GetPixel(x, y).ToArgb());
 				}
 			}
 		}
