@@ -48,6 +48,9 @@ namespace Tests
 			string file = Path.Combine(dir, "entries.bin");
 			WpfLocEntry.Save(file, new WpfLocEntry[] { new WpfLocEntry() });
 			Assert.Null(AssemblyCacheTable.Load(file));
+			// the file is closed again, so a new table is saved over it.
+			new AssemblyCacheTable().Save(file);
+			Assert.NotNull(AssemblyCacheTable.Load(file));
 		}
 	}
 

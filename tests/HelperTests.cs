@@ -41,6 +41,8 @@ namespace Tests
 
 			new AssemblyCacheTable().Save(file);
 			Assert.Throws<SerializationException>(() => WpfLocEntry.Load(file));
+			// the file is closed again, so it can be saved over.
+			WpfLocEntry.Save(file, entries);
 		}
 
 		[Fact]

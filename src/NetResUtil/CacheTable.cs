@@ -102,11 +102,12 @@ namespace NetResUtil
 				// return null.
 				deserializer.Binder = new RestrictedTypeBinder(typeof(AssemblyCacheTable), typeof(Hashtable), typeof(ArrayList),
 					typeof(AssemblyFileInfo), typeof(string), typeof(DateTime), typeof(object[]));
-				FileStream fs = new FileStream(fileName, FileMode.Open);
 				// Any failure, including a type rejected by the binder, yields null. Callers treat
 				// null as "no cache file".
-				cacheTable = deserializer.Deserialize(fs) as AssemblyCacheTable;
-				fs.Close();
+				using (FileStream fs = new FileStream(fileName, FileMode.Open))
+				{
+					cacheTable = deserializer.Deserialize(fs) as AssemblyCacheTable;
+				}
 			}
 			catch (Exception e)
 			{
@@ -121,9 +122,10 @@ namespace NetResUtil
 			try
 			{
 				BinaryFormatter serializer = new BinaryFormatter();
-				FileStream fs = new FileStream(fileName, FileMode.Create);
-				serializer.Serialize(fs, this);
-				fs.Close();
+				using (FileStream fs = new FileStream(fileName, FileMode.Create))
+				{
+					serializer.Serialize(fs, this);
+				}
 			}
 			catch (Exception e)
 			{

@@ -20,9 +20,10 @@ namespace NetResUtil
         {
 			BinaryFormatter formatter = new BinaryFormatter();
 			// An existing file is overwritten.
-			Stream s = File.Open(fileName, FileMode.Create);
-			formatter.Serialize(s, entries);
-			s.Close();
+			using (Stream s = File.Open(fileName, FileMode.Create))
+			{
+				formatter.Serialize(s, entries);
+			}
 		}
 
 		public static WpfLocEntry[] Load(string fileName)
@@ -31,12 +32,12 @@ namespace NetResUtil
 			// Only these types may be read. A new field of another type must be added to this
 			// list.
 			formatter.Binder = new RestrictedTypeBinder(typeof(WpfLocEntry), typeof(WpfLocEntry[]), typeof(string));
-			Stream s = File.Open(fileName, FileMode.Open);
             // Unlike the cache table, errors propagate here. A root of another allowed type gives
             // null.
-            WpfLocEntry[] entries = formatter.Deserialize(s) as WpfLocEntry[];
-			s.Close();
-            return entries;
+			using (Stream s = File.Open(fileName, FileMode.Open))
+			{
+				return formatter.Deserialize(s) as WpfLocEntry[];
+			}
         }
     }
 }
