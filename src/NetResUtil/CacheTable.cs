@@ -152,11 +152,11 @@ namespace NetResUtil
 				{
 					// A missing or unreadable folder is skipped and the remaining folders are
 					// still scanned.
-					string[] dirNames = Directory.GetFiles(dirPath, "*.dll");
-					UpdateFiles(dirNames);
+					string[] fileNames = Directory.GetFiles(dirPath, "*.dll");
+					UpdateFiles(fileNames);
 
-					dirNames = Directory.GetFiles(dirPath, "*.exe");
-					UpdateFiles(dirNames);
+					fileNames = Directory.GetFiles(dirPath, "*.exe");
+					UpdateFiles(fileNames);
 				}
 				catch (Exception e)
 				{
