@@ -44,10 +44,10 @@ namespace NetResUtil
 			// e must not be null. Only the first exception gets the "Exception:" header, and each
 			// inner one gets "Inner Exception:".
 			string msg = "Exception: " + e.GetType().ToString() + "\n";
-			bool first = false;
+			bool inner = false;
 			while (e != null)
 			{
-				if (first)
+				if (inner)
 				{
 					// for inner-exceptions.
 					msg += "\n\nInner Exception: " + e.GetType().ToString() + "\n";
@@ -55,7 +55,7 @@ namespace NetResUtil
 				msg += "Message: " + e.Message + "\n";
 				msg += "Stack trace:\n" + e.StackTrace;
 				e = e.InnerException;
-				first = true;
+				inner = true;
 			}
 			return msg;
 		}
