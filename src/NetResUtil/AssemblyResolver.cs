@@ -176,7 +176,7 @@ namespace NetResUtil
 		public static string GetGlobalCacheFileName()
 		{
 			// CommonAppDataPath is shared by all users, so both cache files are shared too.
-			return Path.Combine(Application.CommonAppDataPath, GlobalCaheFileName);
+			return Path.Combine(Application.CommonAppDataPath, GlobalCacheFileName);
 		}
 
 		public static string GetLocalCacheFileName()
@@ -189,7 +189,7 @@ namespace NetResUtil
 		private static ResolveEventHandler handler_ = null;
 		private static AssemblyCacheTable globalCache_ = null;
 		private static AssemblyCacheTable localCache_ = null;
-		private static string GlobalCaheFileName = "gobal.rrc";
+		private static string GlobalCacheFileName = "gobal.rrc";
 		private static string LocalCacheFileName = "local.rrc";
 	}
 }
