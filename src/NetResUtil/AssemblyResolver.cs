@@ -56,7 +56,7 @@ namespace NetResUtil
 		{
 			// Returns true only when an existing cache file was loaded. False means the cache was
 			// built from scratch.
-			bool fileUpdated = true;
+			bool fileLoaded = true;
 			globalCache_ = AssemblyCacheTable.Load(GetGlobalCacheFileName());
 
 			// if the cache file is missing, cannot load it from disk file.
@@ -64,7 +64,7 @@ namespace NetResUtil
 			{
 				// create and update the cache.
 				globalCache_ = new AssemblyCacheTable();
-				fileUpdated = false;
+				fileLoaded = false;
 			}
 
 			// prepare a list of the directories to update cache.
@@ -92,7 +92,7 @@ namespace NetResUtil
 
 			// write the cache table to disk file.
 			globalCache_.Save(GetGlobalCacheFileName());
-			return fileUpdated;
+			return fileLoaded;
 		}
 
 		public static bool IsGlobalCacheInited()
