@@ -18,7 +18,7 @@ namespace FenleNia
 		/// text box.
 		/// </summary>
 		private System.Windows.Forms.Label label_ = new System.Windows.Forms.Label();
-		private LabelPosition labelAlign_ = LabelPosition.Above;
+		private LabelPosition labelPosition_ = LabelPosition.Above;
 		private string labelText_ = "Label text";
 		private int labelSpacing_ = 3;
 
@@ -32,25 +32,25 @@ namespace FenleNia
 			{
 				label_.Text = this.labelText_;
 				label_.AutoSize = true;
-				if (this.labelAlign_ == LabelPosition.Right)
+				if (this.labelPosition_ == LabelPosition.Right)
 				{
 					label_.Left = this.Right + this.labelSpacing_;
 					// Centres the label vertically beside the box.
 					label_.Top	= this.Top + (this.Height - label_.Height) / 2;
 				}
-				else if (this.labelAlign_ == LabelPosition.Left)
+				else if (this.labelPosition_ == LabelPosition.Left)
 				{
 					// Uses the label width after AutoSize so its right edge ends Spacing pixels
 					// before the box.
 					label_.Left = this.Left - label_.Width - this.labelSpacing_;
 					label_.Top	= this.Top + (this.Height - label_.Height) / 2;
 				}
-				else if (this.labelAlign_ == LabelPosition.Above)
+				else if (this.labelPosition_ == LabelPosition.Above)
 				{
 					label_.Left = this.Left;
 					label_.Top = this.Top - label_.Height - this.labelSpacing_;
 				}
-				else if (this.labelAlign_ == LabelPosition.Below)
+				else if (this.labelPosition_ == LabelPosition.Below)
 				{
 					label_.Left = this.Left;
 					label_.Top = this.Bottom + this.labelSpacing_;
@@ -84,11 +84,11 @@ namespace FenleNia
 		{
 			get
 			{
-				return this.labelAlign_;
+				return this.labelPosition_;
 			}
 			set
 			{
-				this.labelAlign_ = value;
+				this.labelPosition_ = value;
 				this.UpdateLabelPosition();
 			}
 		}
